@@ -3,7 +3,6 @@ using Ninject.Parameters;
 using OraVersion.Core.Executor.ExecutionTypes;
 using OraVersion.Core.FileSystem;
 using OraVersion.Core.FileSystem.Baseline;
-using OraVersion.Core.FileSystem.Rema;
 using OraVersion.Core.Project;
 using OraVersion.Core.ScriptRunner;
 using System;

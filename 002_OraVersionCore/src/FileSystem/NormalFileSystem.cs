@@ -10,8 +10,8 @@ namespace OraVersion.Core.FileSystem
 	internal class NormalFileSystem : IFileSystem
 	{
 		/// <summary>
-		/// Joins the parts with a backslash without trimming, so parts that already end in a
-		/// separator produce doubled backslashes. Example: ("a","b") gives "a\b".
+		/// Joins the parts with the platform's directory separator without trimming, so parts that
+		/// already end in a separator produce doubled separators. Example: ("a","b") gives "a/b".
 		/// </summary>
 		public string CombinePaths(params string[] paths)
 		{
@@ -20,7 +20,7 @@ namespace OraVersion.Core.FileSystem
 
 			foreach(string path in paths)
 			{
-				retVal += (!first ? @"\" : "") + path;
+				retVal += (!first ? Path.DirectorySeparatorChar.ToString() : "") + path;
 
 				if(first)
 				{

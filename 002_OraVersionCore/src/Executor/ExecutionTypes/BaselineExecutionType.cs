@@ -1,6 +1,5 @@
 using OraVersion.Core.FileSystem;
 using OraVersion.Core.FileSystem.Baseline;
-using OraVersion.Core.FileSystem.Rema;
 using System;
 using System.Collections;
 using System.Collections.Generic;

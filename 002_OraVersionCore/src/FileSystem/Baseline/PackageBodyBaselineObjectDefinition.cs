@@ -6,7 +6,7 @@ namespace OraVersion.Core.FileSystem.Baseline
     /// </summary>
     internal class PackageBodyBaselineObjectDefinition : BaselineObjectDefintionBase
     {
-        public PackageBodyBaselineObjectDefinition() : base(BaselineObjectType.PackageBody, @"%PATH%\%SCHEMA%\Packages\%OBJECTNAME%.pkb", "PACKAGE BODY", "PACKAGE_BODY")
+        public PackageBodyBaselineObjectDefinition() : base(BaselineObjectType.PackageBody, @"%PATH%/%SCHEMA%/Packages/%OBJECTNAME%.pkb", "PACKAGE BODY", "PACKAGE_BODY")
         {
         }
     }

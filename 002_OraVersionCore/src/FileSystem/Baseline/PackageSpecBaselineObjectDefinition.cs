@@ -9,7 +9,7 @@ namespace OraVersion.Core.FileSystem.Baseline
 	{
 		public PackageSpecBaselineObjectDefinition()
 			: base(BaselineObjectType.PackageSpec,
-				@"%PATH%\%SCHEMA%\Packages\%OBJECTNAME%.pks",
+				@"%PATH%/%SCHEMA%/Packages/%OBJECTNAME%.pks",
 				"PACKAGE",
 				"PACKAGE_SPEC")
 		{ }

@@ -6,7 +6,7 @@ namespace OraVersion.Core.FileSystem.Baseline
     /// </summary>
     internal class ProcedureBaselineObjectDefinition : BaselineObjectDefintionBase
     {
-        public ProcedureBaselineObjectDefinition() : base(BaselineObjectType.Procedure, @"%PATH%\%SCHEMA%\Procedures\%OBJECTNAME%.pls", "PROCEDURE")
+        public ProcedureBaselineObjectDefinition() : base(BaselineObjectType.Procedure, @"%PATH%/%SCHEMA%/Procedures/%OBJECTNAME%.pls", "PROCEDURE")
         {
         }
     }

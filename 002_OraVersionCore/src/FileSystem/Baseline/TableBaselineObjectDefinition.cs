@@ -10,7 +10,7 @@ namespace OraVersion.Core.FileSystem.Baseline
 	{
 		public TableBaselineObjectDefinition()
 			: base(BaselineObjectType.Table,
-				@"%PATH%\%SCHEMA%\Tables\%OBJECTNAME%.sql",
+				@"%PATH%/%SCHEMA%/Tables/%OBJECTNAME%.sql",
 				"TABLE")
 		{ }
 

@@ -11,7 +11,7 @@ namespace OraVersion.Core.FileSystem.Baseline
 	{
 		public TriggerBaselineObjectDefinition()
 			: base(BaselineObjectType.Trigger,
-				@"%PATH%\%SCHEMA%\Triggers\%OBJECTNAME%.pls",
+				@"%PATH%/%SCHEMA%/Triggers/%OBJECTNAME%.pls",
 				"TRIGGER")
 		{ }
 

@@ -8,7 +8,7 @@ namespace OraVersion.Core.FileSystem.Baseline
 	{
 		public ViewBaselineObjectDefinition()
 			: base(BaselineObjectType.View,
-				@"%PATH%\%SCHEMA%\Views\%OBJECTNAME%.sql",
+				@"%PATH%/%SCHEMA%/Views/%OBJECTNAME%.sql",
 				"VIEW")
 		{ }
 	}
