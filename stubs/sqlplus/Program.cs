@@ -7,7 +7,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Oracle.DataAccess.Client;
 
-namespace SqlPlus
+namespace SqlPlusStandIn
 {
     /// <summary>
     /// sqlplus [-S] [-L] user/password@FOLDER: reads commands from standard input. A script line

@@ -41,7 +41,7 @@ namespace Oracle.DataAccess.Client
             folder = Path.GetFullPath(connectInfo.DataSource);
             User = connectInfo.UserID.ToUpperInvariant();
             Directory.CreateDirectory(folder);
-            Sqlite = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = Path.Combine(folder, User + ".db") }.ToString());
+            Sqlite = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = Path.Combine(folder, User + ".db"), Pooling = false }.ToString());
             Sqlite.Open();
 
             Schemas = new Dictionary<string, string> { { User, "main" } };

@@ -1,6 +1,7 @@
 // Stand-in for Oracle's data provider (Oracle.DataAccess.Client): only the members that OraVersion
 // calls. See README.md.
 using System;
+using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
 
 namespace Oracle.DataAccess.Client
@@ -28,6 +29,12 @@ namespace Oracle.DataAccess.Client
 
         internal static OracleException From(SqliteException e)
         {
+            // An error that a stand-in function raised comes back inside SQLite's message.
+            Match raised = Regex.Match(e.Message, @"ORA-(\d+): (.*)'\.$");
+            if (raised.Success)
+            {
+                return new OracleException(int.Parse(raised.Groups[1].Value), raised.Groups[2].Value);
+            }
             foreach (Tuple<string, int, string> error in sqliteErrors)
             {
                 if (e.Message.Contains(error.Item1))
