@@ -17,13 +17,10 @@ namespace Oracle.DataAccess.Client
 
         public object Value { get; set; }
 
-        public ParameterDirection Direction { get; private set; }
-
-        internal OracleParameter(string name, object value, ParameterDirection direction)
+        internal OracleParameter(string name, object value)
         {
             ParameterName = name;
             Value = value;
-            Direction = direction;
         }
     }
 
@@ -36,14 +33,14 @@ namespace Oracle.DataAccess.Client
 
         public OracleParameter Add(string name, object value)
         {
-            OracleParameter parameter = new OracleParameter(name, value, ParameterDirection.Input);
+            OracleParameter parameter = new OracleParameter(name, value);
             Add(parameter);
             return parameter;
         }
 
         public OracleParameter Add(string name, OracleDbType dbType, int size, object value, ParameterDirection direction)
         {
-            OracleParameter parameter = new OracleParameter(name, value, direction);
+            OracleParameter parameter = new OracleParameter(name, value);
             Add(parameter);
             return parameter;
         }

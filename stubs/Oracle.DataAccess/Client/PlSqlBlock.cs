@@ -50,7 +50,7 @@ namespace Oracle.DataAccess.Client
         private void Execute(string statement)
         {
             Match match;
-            if (statement.Length == 0 || Regex.IsMatch(statement, @"^(end\s+if|null)$", RegexOptions.IgnoreCase))
+            if (statement.Length == 0 || Regex.IsMatch(statement, @"^end\s+if$", RegexOptions.IgnoreCase))
             {
                 return;
             }
