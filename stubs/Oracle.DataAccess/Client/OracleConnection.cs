@@ -29,7 +29,7 @@ namespace Oracle.DataAccess.Client
         internal string User { get; private set; }
 
         /// <summary>Schema name to the name its database is attached under.</summary>
-        internal Dictionary<string, string> Schemas { get; private set; }
+        private Dictionary<string, string> Schemas { get; set; }
 
         public OracleConnection(string connectionString)
         {
@@ -205,7 +205,7 @@ namespace Oracle.DataAccess.Client
             return result;
         }
 
-        internal static string Quote(string identifier)
+        private static string Quote(string identifier)
         {
             return "\"" + identifier.Replace("\"", "\"\"") + "\"";
         }
