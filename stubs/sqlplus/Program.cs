@@ -39,6 +39,9 @@ namespace SqlPlusStandIn
             {
                 Console.WriteLine("ERROR:");
                 Console.WriteLine(e.Message);
+                Console.WriteLine();
+                Console.WriteLine();
+                Console.WriteLine("SP2-0751: Unable to connect to Oracle.  Exiting SQL*Plus");
                 return 1;
             }
 

@@ -38,6 +38,14 @@ namespace Oracle.DataAccess.Client
 
         public void Open()
         {
+            if (string.IsNullOrWhiteSpace(connectInfo.DataSource))
+            {
+                throw new OracleException(12154, "TNS:could not resolve the connect identifier specified");
+            }
+            if (string.IsNullOrWhiteSpace(connectInfo.UserID))
+            {
+                throw new OracleException(1017, "invalid username/password; logon denied");
+            }
             folder = Path.GetFullPath(connectInfo.DataSource);
             User = connectInfo.UserID.ToUpperInvariant();
             Directory.CreateDirectory(folder);
