@@ -40,9 +40,7 @@ namespace Oracle.DataAccess.Client
 
         public OracleParameter Add(string name, OracleDbType dbType, int size, object value, ParameterDirection direction)
         {
-            OracleParameter parameter = new OracleParameter(name, value);
-            Add(parameter);
-            return parameter;
+            return Add(name, value);
         }
     }
 }
