@@ -8,6 +8,9 @@ namespace OraVersion.Tests
     /// <summary>The program run as a user runs it, from its start.</summary>
     public class CommandLineTests
     {
+        /// <summary>The exit code of the last RunProgram.</summary>
+        private static int exitCode;
+
         private static string RunProgram(string workingDirectory, params string[] args)
         {
             ProcessStartInfo startInfo = new ProcessStartInfo("dotnet")
@@ -26,6 +29,7 @@ namespace OraVersion.Tests
                 process.StandardInput.Close();
                 string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
+                exitCode = process.ExitCode;
                 return output;
             }
         }
@@ -68,6 +72,7 @@ namespace OraVersion.Tests
             Assert.Contains("ERROR:\nUnknown command line argument: \"--help\"", RunProgram(AppContext.BaseDirectory, "--help"));
             Assert.Contains("ERROR:\nInsufficient arguments", RunProgram(AppContext.BaseDirectory, "-preview", "-applyCount"));
             Assert.Contains("ERROR:\nRecordCount execution type must be immediately followed by the count.", RunProgram(AppContext.BaseDirectory, "-recordCount", "x"));
+            Assert.Equal(1, exitCode);
         }
 
         [Fact]

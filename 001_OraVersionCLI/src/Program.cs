@@ -44,6 +44,8 @@ namespace OraVersion.CLI
         Console.WriteLine("ERROR:");
         Console.WriteLine(ex.Message);
         Console.WriteLine(ex.StackTrace);
+        // A failed run ends with a non-zero exit code, so a batch that calls this program sees it.
+        Environment.ExitCode = 1;
       }
     }
 
