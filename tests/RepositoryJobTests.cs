@@ -30,7 +30,7 @@ namespace OraVersion.Tests
             site.Write("child/c1.sql", "create table c1 (x number);");
             site.Project("<script name=\"c1.sql\" />", "CHILD", "child/project.xml");
             return site.Project("<sequence path=\"seq\" name=\"{0:000}.sql\" /><!-- a comment -->"
-                + "<directory path=\"views\" name=\"*.sql\" execute=\"OnChange\" />"
+                + "<directory path=\"views\" name=\"*.sql\" execute=\"OnChange\" /><!-- a comment -->"
                 + "<script path=\"data\" name=\"always.sql\" execute=\"Always\" />"
                 + "<child path=\"child\" name=\"project.xml\" />");
         }

@@ -1,10 +1,12 @@
 using System;
+using System.Data.SqlTypes;
 using Oracle.DataAccess.Types;
 
 namespace OraVersion.Core.Database
 {
     /// <summary>
-    /// Converts raw ODP.NET values into CLR types, returning the fallback for null or DBNull.
+    /// Converts raw ODP.NET values into CLR types, returning the fallback for null, DBNull or a
+    /// provider value that is null.
     /// </summary>
     internal static class CustomOracleTypes
     {
@@ -12,7 +14,7 @@ namespace OraVersion.Core.Database
         {
             T result;
 
-            if (item != null && !Convert.IsDBNull(item))
+            if (item != null && !Convert.IsDBNull(item) && !(item is INullable && ((INullable) item).IsNull))
             {
                 object value;
                 // ODP.NET provider types are unwrapped to their CLR values first, because they

@@ -244,12 +244,14 @@ select sequenceNum
                 // An existing row is updated in place, keeping its sequence number, and only the
                 // hash, version and timestamp change.
                 OracleDataReader reader = command.ExecuteReader();
-                if (reader.Read())
+                try
                 {
-                    sequenceNum = reader["sequenceNum"].As<long>(0);
-                    reader.Close();
+                    if (reader.Read())
+                    {
+                        sequenceNum = reader["sequenceNum"].As<long>(0);
+                        reader.Close();
 
-                    command.CommandText = @"
+                        command.CommandText = @"
 update ov$repo
    set clientVersion = :iClientVersion,
        dateApplied = systimestamp,
@@ -257,52 +259,59 @@ update ov$repo
  where projectUID = :iProjectUID
    and sequenceNum = :iSequenceNum
 ";
-                    command.Parameters.Clear();
-                    command.Parameters.Add("iProjectUID", projectUid.ToString());
-                    command.Parameters.Add("iSequenceNum", sequenceNum);
-                    command.Parameters.Add("iClientVersion", "00.01.00");
-                    command.Parameters.Add("iHashValue", hashValue);
+                        command.Parameters.Clear();
+                        command.Parameters.Add("iProjectUID", projectUid.ToString());
+                        command.Parameters.Add("iSequenceNum", sequenceNum);
+                        command.Parameters.Add("iClientVersion", "00.01.00");
+                        command.Parameters.Add("iHashValue", hashValue);
 
-                    command.ExecuteNonQuery();
-                }
-                else
-                {
-                    // A new row takes the next sequence number within the project, starting at 1
-                    // when the project has no rows yet. With existing numbers 1 to 5, the new row
-                    // gets 6.
-                    command.CommandText = @"
+                        command.ExecuteNonQuery();
+                    }
+                    else
+                    {
+                        reader.Close();
+
+                        // A new row takes the next sequence number within the project, starting at 1
+                        // when the project has no rows yet. With existing numbers 1 to 5, the new row
+                        // gets 6.
+                        command.CommandText = @"
 select nvl(max(sequenceNum) + 1, 1) as sequenceNum
   from ov$repo
  where projectUID = :iProjectUID
 ";
-                    command.Parameters.Clear();
-                    command.Parameters.Add("iProjectUID", projectUid.ToString());
-                    reader = command.ExecuteReader();
-                    if (reader.Read())
-                    {
-                        sequenceNum = reader["sequenceNum"].As<long>(0);
-                    }
-                    else
-                    {
-                        throw new InvalidDataException("Major failure. Contact developer.");
-                    }
-                    reader.Close();
+                        command.Parameters.Clear();
+                        command.Parameters.Add("iProjectUID", projectUid.ToString());
+                        reader = command.ExecuteReader();
+                        if (reader.Read())
+                        {
+                            sequenceNum = reader["sequenceNum"].As<long>(0);
+                        }
+                        else
+                        {
+                            throw new InvalidDataException("Major failure. Contact developer.");
+                        }
+                        reader.Close();
 
-                    command.CommandText = @"
+                        command.CommandText = @"
 insert into ov$repo (
   projectUID, relativePath, sequenceNum, clientVersion, hashValue
 ) values (
   :iProjectUID, :iRelativePath, :iSequenceNum, :iClientVersion, :iHashValue
 )
 ";
-                    // iProjectUID is still bound from the sequence query above, so only the
-                    // remaining parameters are added.
-                    command.Parameters.Add("iRelativePath", relativePath);
-                    command.Parameters.Add("iSequenceNum", sequenceNum);
-                    command.Parameters.Add("iClientVersion", "00.01.00");
-                    command.Parameters.Add("iHashValue", hashValue);
+                        // iProjectUID is still bound from the sequence query above, so only the
+                        // remaining parameters are added.
+                        command.Parameters.Add("iRelativePath", relativePath);
+                        command.Parameters.Add("iSequenceNum", sequenceNum);
+                        command.Parameters.Add("iClientVersion", "00.01.00");
+                        command.Parameters.Add("iHashValue", hashValue);
 
-                    command.ExecuteNonQuery();
+                        command.ExecuteNonQuery();
+                    }
+                }
+                finally
+                {
+                    reader.Dispose();
                 }
             }
         }

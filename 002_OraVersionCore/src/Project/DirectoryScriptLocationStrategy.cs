@@ -37,21 +37,19 @@ namespace OraVersion.Core.Project
                 files = fileSystem.GetFiles(fileSystem.CombinePaths(projectDirectory.FullName, path), name);
             }
 
-            currentIndex++;
-
-            // Running past the end resets the index, so each further MoveNext returns false
-            // instead of indexing out of range.
-            if (currentIndex >= files.Length)
+            // Past the end the index stays at files.Length, so each further MoveNext returns false
+            // instead of indexing out of range or starting over.
+            if (currentIndex < files.Length)
             {
-                currentIndex = INVALID_INDEX;
+                currentIndex++;
             }
 
-            return (currentIndex != INVALID_INDEX);
+            return (currentIndex < files.Length);
         }
 
         public override IFileInfo GetCurrentScriptFile()
         {
-            if (currentIndex == INVALID_INDEX)
+            if (currentIndex == INVALID_INDEX || currentIndex >= files.Length)
             {
                 throw new InvalidOperationException("GetCurrentScriptFile must be preceded by a successful MoveNext call");
             }

@@ -1,6 +1,7 @@
 using OraVersion.Core.Common;
 using OraVersion.Core.FileSystem;
 using System;
+using System.IO;
 using System.Text.RegularExpressions;
 using System.Xml;
 
@@ -60,7 +61,10 @@ namespace OraVersion.Core.Project
 			{
 				// Any load failure, whether I/O or XML parsing, is reported as
 				// InvalidProjectFileException with the file path.
-				document.Load(fileSystem.GetFileStream(fileInfo));
+				using(Stream projectStream = fileSystem.GetFileStream(fileInfo))
+				{
+					document.Load(projectStream);
+				}
 			}
 			catch(Exception e)
 			{

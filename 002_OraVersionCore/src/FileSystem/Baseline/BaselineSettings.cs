@@ -54,6 +54,8 @@ namespace OraVersion.Core.FileSystem.Baseline
             foreach (string settingsGroup in settingsGroups)
             {
                 string[] nvPair = settingsGroup.Split('=');
+                // A name without a value is ignored, as an unknown name is.
+                if (nvPair.Length < 2) continue;
 
                 string name = nvPair[0].Trim().ToLower();
                 switch (name)
