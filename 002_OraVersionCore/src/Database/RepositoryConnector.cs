@@ -106,7 +106,7 @@ select max(clientVersion) as repoVersion
 
                 command.CommandText = insertVersionSql;
                 command.BindByName = true;
-                command.Parameters.Add("clientVersion", "00.01.00");
+                command.Parameters.Add("clientVersion", OraVersionExecutor.CLIENT_REPOSITORY_VERSION_STRING);
                 command.ExecuteNonQuery();
             }
 
@@ -262,7 +262,7 @@ update ov$repo
                         command.Parameters.Clear();
                         command.Parameters.Add("iProjectUID", projectUid.ToString());
                         command.Parameters.Add("iSequenceNum", sequenceNum);
-                        command.Parameters.Add("iClientVersion", "00.01.00");
+                        command.Parameters.Add("iClientVersion", OraVersionExecutor.CLIENT_REPOSITORY_VERSION_STRING);
                         command.Parameters.Add("iHashValue", hashValue);
 
                         command.ExecuteNonQuery();
@@ -303,7 +303,7 @@ insert into ov$repo (
                         // remaining parameters are added.
                         command.Parameters.Add("iRelativePath", relativePath);
                         command.Parameters.Add("iSequenceNum", sequenceNum);
-                        command.Parameters.Add("iClientVersion", "00.01.00");
+                        command.Parameters.Add("iClientVersion", OraVersionExecutor.CLIENT_REPOSITORY_VERSION_STRING);
                         command.Parameters.Add("iHashValue", hashValue);
 
                         command.ExecuteNonQuery();

@@ -12,10 +12,10 @@ namespace OraVersion.Core.Executor
 	public class OraVersionExecutor
 	{
 		/// <summary>
-		/// Keep this string equal to CLIENT_REPOSITORY_VERSION; both spell the same version.
+		/// The repository version as stored in OV$REPO; CLIENT_REPOSITORY_VERSION is parsed from it.
 		/// </summary>
 		public const string CLIENT_REPOSITORY_VERSION_STRING = "00.01.00";
-		public static readonly Version CLIENT_REPOSITORY_VERSION = new Version("00.01.00");
+		public static readonly Version CLIENT_REPOSITORY_VERSION = new Version(CLIENT_REPOSITORY_VERSION_STRING);
 
 		private IKernel kernel;
 
