@@ -40,7 +40,7 @@ namespace OraVersion.Core.Database
         {
             AssertConnected();
 
-            bool tableCount;
+            bool tableExists;
 
             using (OracleCommand command = conn.CreateCommand())
             {
@@ -51,9 +51,9 @@ select decode(count(*), 0, 'false', 'true')
 ";
                 // The query returns the strings 'true' or 'false' so they can be read with
                 // Convert.ToBoolean.
-                tableCount = Convert.ToBoolean(command.ExecuteScalar());
+                tableExists = Convert.ToBoolean(command.ExecuteScalar());
 
-                if (tableCount)
+                if (tableExists)
                 {
                     command.CommandText = @"
 select max(clientVersion) as repoVersion

@@ -104,17 +104,17 @@ namespace OraVersion.Core.Executor.ExecutionTypes
 
 		private static IEnumerable<BaselineObjectType> GetIndividualBaselineObjectTypes()
 		{
-			var nonUniversalTypes = new List<BaselineObjectType>();
+			var individualTypes = new List<BaselineObjectType>();
 			foreach (var objType in Enum.GetValues(typeof(BaselineObjectType)).Cast<BaselineObjectType>())
 			{
 				// Keeps single-bit flags only, so 0 and combined members are skipped. For example,
 				// 4 & 3 == 0 keeps 4, while 6 & 5 == 4 drops 6.
 				if (objType != 0 && (objType & (objType - 1)) == 0)
 				{
-					nonUniversalTypes.Add(objType);
+					individualTypes.Add(objType);
 				}
 			}
-			return nonUniversalTypes;
+			return individualTypes;
 		}
 
 	}

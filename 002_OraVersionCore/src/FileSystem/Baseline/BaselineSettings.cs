@@ -115,10 +115,10 @@ namespace OraVersion.Core.FileSystem.Baseline
 
         private void UpdateFromXml(XmlNode xmlSettings)
         {
-            XmlNode bathPathNode = xmlSettings.SelectSingleNode("basePath/child::text()");
-            if (bathPathNode != null && bathPathNode.NodeType == XmlNodeType.Text)
+            XmlNode basePathNode = xmlSettings.SelectSingleNode("basePath/child::text()");
+            if (basePathNode != null && basePathNode.NodeType == XmlNodeType.Text)
             {
-                BasePath = bathPathNode.Value.Trim();
+                BasePath = basePathNode.Value.Trim();
                 basePathSet = true;
             }
 
