@@ -15,7 +15,9 @@ namespace OraVersion.CLI
     /// The banner is shown by default and only the nobanner switch turns it off.
     /// </summary>
     private bool banner = true;
-    private bool silent;        /// <summary>
+    private bool silent;
+
+    /// <summary>
     /// Gets a value indicating whether this instance is silent.
     /// </summary>
     /// <value><c>true</c> if silent; otherwise, <c>false</c>.</value>
@@ -140,9 +142,8 @@ namespace OraVersion.CLI
               break;
             case "bs":
             case "baselinesettings":
-              String baselineSettings = GetNextArgument(i, args);
+              commandLine.executionArguments.BaselineSettingsString = GetNextArgument(i, args);
               i++;
-              commandLine.executionArguments.BaselineSettingsString = baselineSettings;
               break;
             case "preview":
               commandLine.executionArguments.ExecutionType = ExecutionType.Preview;

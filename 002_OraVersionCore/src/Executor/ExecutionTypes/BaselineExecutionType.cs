@@ -58,8 +58,7 @@ namespace OraVersion.Core.Executor.ExecutionTypes
 						// No newline is written here, so " Done." finishes the same console line.
 						ioCommunicator.Write(String.Format("  Dumping {0} {1}.{2}...", objType, schemaName, objectName));
 						var source = objectDefinition.GetObjectSource(schemaName, objectName, baselineConnector);
-						var pathTemplate = objectDefinition.PathTemplate;
-						var path = InsertSubstitutionsInPathTemplate(pathTemplate,
+						var path = InsertSubstitutionsInPathTemplate(objectDefinition.PathTemplate,
 							new Dictionary<string, string>()
 							{
 								{ "path", baselineSettings.BasePath },
@@ -97,7 +96,7 @@ namespace OraVersion.Core.Executor.ExecutionTypes
 			{
 				// Keys match case-insensitively, so %Schema% also works. After each substitution
 				// the path is made absolute against the current directory.
-				result = Path.GetFullPath((Regex.Replace(result, "%" + sub.Key + "%", sub.Value, RegexOptions.IgnoreCase)));
+				result = Path.GetFullPath(Regex.Replace(result, "%" + sub.Key + "%", sub.Value, RegexOptions.IgnoreCase));
 			}
 			return result;
 		}
